@@ -101,6 +101,7 @@ namespace BelmeZa
             yield return null;
 
             // Removes only this launcher component, not its GameObject or the created children.
+            Destroy();
             Destroy(this);
         }
 
