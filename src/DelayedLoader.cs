@@ -48,9 +48,10 @@ namespace BelmeZa
             m_CurDelayedObject = null;
 
             object obj = null;
-            // Skips null entries and objects with no delayed actions, so several ready objects can
-            // be created in one call unless forced delayed mode is set.
-            while (((m_CurDelayedObject == null) || (m_CurDelayedObject.Length == 0)) && (++m_CurIndex < m_Objects.Count))
+            // Skips null entries and goes on past objects that are ready at once (no delayed actions,
+            // or all complete or reporting an error), so several ready objects can be created in one
+            // call unless forced delayed mode is set.
+            while (++m_CurIndex < m_Objects.Count)
             {
                 obj = m_Objects[m_CurIndex];
                 if (obj != null)

@@ -125,6 +125,13 @@ namespace BelmeZa.Tests
             Assert.True(slowDoneAtCube);
             Assert.Equal(new[] { "Slow(Clone)", "Cube(Clone)" }, Created().Select(go => go.name));
             Assert.Equal(new[] { "0/2", "-1/2", "0/2", "0/2", "0/2", "0/2", "2/0" }, progress);
+
+            // An object whose actions report an error counts as ready and does not end the launch.
+            var broken = Launcher("Cube", "Broken", "Cube");
+            int createdAtEnd = 0;
+            broken.OnTargetsLaunched += l => createdAtEnd = Created().Count(go => go.transform.parent == broken.transform);
+            RunUntilGone(broken);
+            Assert.Equal(3, createdAtEnd);
         }
 
         [Fact]
