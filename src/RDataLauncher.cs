@@ -100,8 +100,10 @@ namespace BelmeZa
             // One frame passes after disposal before the component removes itself.
             yield return null;
 
-            // Removes only this launcher component, not its GameObject or the created children.
+            // Drops listeners, enumerators and lists before the component goes.
             Destroy();
+
+            // Removes only this launcher component, not its GameObject or the created children.
             Destroy(this);
         }
 
