@@ -36,20 +36,20 @@ namespace BelmeZa.Tests
 
         private static bool IsGone(Component aLauncher)
         {
-            return aLauncher.GetComponent<RDataLauncher>() == null;
+            return !aLauncher.gameObject.GetComponents<Component>().Contains(aLauncher);
         }
 
         /// <summary>
-        /// Runs frames until the launcher is gone, at most 50; returns the console output.
+        /// Runs frames until the launcher is gone, at most aBound; returns the console output.
         /// </summary>
-        private static string RunUntilGone(Component aLauncher, Action aAfterFrame = null)
+        private static string RunUntilGone(Component aLauncher, Action aAfterFrame = null, int aBound = 50)
         {
             var output = new StringWriter();
             var console = Console.Out;
             Console.SetOut(output);
             try
             {
-                for (int i = 0; i < 50 && !IsGone(aLauncher); i++)
+                for (int i = 0; i < aBound && !IsGone(aLauncher); i++)
                 {
                     Engine.Frame();
                     if (aAfterFrame != null)
@@ -179,16 +179,9 @@ namespace BelmeZa.Tests
             var launcher = new GameObject("Custom").AddComponent<NullLoaderLauncher>();
             bool completed = false;
             launcher.OnTargetsLaunched += l => completed = true;
-            var output = new StringWriter();
-            var console = Console.Out;
-            Console.SetOut(output);
-            for (int i = 0; i < 5; i++)
-            {
-                Engine.Frame();
-            }
-            Console.SetOut(console);
+            var log = RunUntilGone(launcher, null, 5);
 
-            Assert.Single(output.ToString().Split('\n'), line => line.Contains("No delayedLoader specify"));
+            Assert.Single(log.Split('\n'), line => line.Contains("No delayedLoader specify"));
             Assert.False(completed);
             Assert.NotNull(launcher.GetComponent<NullLoaderLauncher>());
         }
