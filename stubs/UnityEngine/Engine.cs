@@ -65,7 +65,7 @@ namespace UnityEngine
         public static void Frame()
         {
             m_FrameCount++;
-            var behaviours = m_Scene.ToList().SelectMany(go => go.GetComponents<MonoBehaviour>()).ToList();
+            var behaviours = m_Scene.SelectMany(go => go.GetComponents<MonoBehaviour>()).ToList();
             foreach (var behaviour in behaviours.Where(b => m_Started.Add(b)))
             {
                 Send(behaviour, "Start");
