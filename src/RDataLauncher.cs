@@ -75,16 +75,28 @@ namespace BelmeZa
                     }
                 }
 
-                // Waits until every started load finishes before the targets are collected.
-                yield return MultiRoutine.StartCoroutines(this, coroutines);
+                // Waits until every started load finishes before the targets are collected; Update
+                // steps this preloader by hand and would not wait on a yielded Coroutine.
+                bool loaded = false;
+                StartCoroutine(WaitLoads(coroutines, () => loaded = true));
+                while (!loaded)
+                {
+                    yield return null;
+                }
 
                 // Every entry is added, including ones skipped as null or empty, so the loader may
                 // receive null targets, which it skips.
                 foreach (var rData in aRDatas)
                 {
-                    m_Objects.Add(rData.target);
+                    m_Objects.Add(rData != null ? rData.target : null);
                 }
             }
+        }
+
+        private System.Collections.IEnumerator WaitLoads(Coroutine[] aCoroutines, Action aOnLoaded)
+        {
+            yield return MultiRoutine.StartCoroutines(this, aCoroutines);
+            aOnLoaded();
         }
 
         private System.Collections.IEnumerator CloseLauncher()
@@ -94,7 +106,10 @@ namespace BelmeZa
             {
                 // Loaded references are released only after every created object has finished its
                 // delayed setup.
-                rData.Dispose();
+                if (rData != null)
+                {
+                    rData.Dispose();
+                }
             }
 
             // One frame passes after disposal before the component removes itself.

@@ -70,6 +70,7 @@ namespace BelmeZa.Tests
         {
             var launcher = Launcher("Cube", "", "Missing", "Cube");
             var rDatas = launcher.m_List.ToList();
+            launcher.m_List.Add(null);
             var launched = new List<object>();
             int targetsLaunched = 0, launched0 = 0;
             launcher.OnTargetLaunched += launched.Add;
@@ -124,7 +125,7 @@ namespace BelmeZa.Tests
 
             Assert.True(slowDoneAtCube);
             Assert.Equal(new[] { "Slow(Clone)", "Cube(Clone)" }, Created().Select(go => go.name));
-            Assert.Equal(new[] { "0/2", "-1/2", "0/2", "0/2", "0/2", "0/2", "2/0" }, progress);
+            Assert.Equal(new[] { "0/2", "0/2", "-1/2", "0/2", "0/2", "0/2", "0/2", "2/0" }, progress);
 
             // An object whose actions report an error counts as ready and does not end the launch.
             var broken = Launcher("Cube", "Broken", "Cube");
@@ -143,7 +144,7 @@ namespace BelmeZa.Tests
             var counts = new List<string>();
             RunUntilGone(launcher, () => counts.Add(rDatas.Count(r => r.target != null) + ":" + Created().Count));
 
-            Assert.Equal(new[] { "1:0", "2:0", "3:0", "3:0", "3:1", "3:2", "3:3", "0:3", "0:3" }, counts);
+            Assert.Equal(new[] { "0:0", "1:0", "2:0", "3:0", "3:1", "3:2", "3:3", "0:3", "0:3" }, counts);
         }
 
         [Fact]

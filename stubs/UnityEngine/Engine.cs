@@ -126,7 +126,7 @@ namespace UnityEngine
             {
                 return ((Coroutine)waited).m_Done;
             }
-            return waited is ResourceRequest || m_FrameCount > aRoutine.YieldFrame;
+            return m_FrameCount > aRoutine.YieldFrame;
         }
 
         /// <summary>

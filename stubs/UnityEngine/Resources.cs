@@ -5,7 +5,8 @@ using System;
 namespace UnityEngine
 {
     /// <summary>
-    /// Request of an asset; the stand-in looks the asset up at once, so it is done when returned.
+    /// Request of an asset; the stand-in looks the asset up at once, and a routine waiting on it
+    /// resumes on the next frame.
     /// </summary>
     public class ResourceRequest
     {
