@@ -82,22 +82,21 @@ namespace BelmeZa
         /// Null actions and actions reporting an error are ignored, so one failing component cannot
         /// block loading; null or empty arrays count as complete.
         /// </summary>
-        private bool Completed(IDelayedAction[] aObject)
+        private bool Completed(IDelayedAction[] aActions)
         {
-            bool ok = true;
-            if (aObject != null)
+            if (aActions != null)
             {
-                foreach (var newObj in aObject)
+                foreach (var action in aActions)
                 {
-                    if (newObj != null && !newObj.ErrorFound)
+                    if (action != null && !action.ErrorFound)
                     {
-                        if(!newObj.IsCompleted)
+                        if(!action.IsCompleted)
                             return false;
                     }
                 }
             }
 
-            return ok;
+            return true;
         }
     }
 }
