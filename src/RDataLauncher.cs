@@ -126,9 +126,9 @@ namespace BelmeZa
         {
             var obj = aPrefab as Object;
             MyDebug.Log(string.Format("RDataLauncher - instantiating {0}", obj.name), this);
-            var v = base.InstantiateObject(aPrefab);
+            var actions = base.InstantiateObject(aPrefab);
             MyDebug.Log(string.Format("RDataLauncher - instantiating {0} Complete!", obj.name), this);
-            return v;
+            return actions;
         }
     }
 }
