@@ -72,10 +72,10 @@ namespace BelmeZa.Tests
             var rDatas = launcher.m_List.ToList();
             launcher.m_List.Add(null);
             var launched = new List<object>();
-            int targetsLaunched = 0, launched0 = 0;
+            int targetsLaunched = 0, obsoleteLaunched = 0;
             launcher.OnTargetLaunched += launched.Add;
             launcher.OnTargetsLaunched += l => targetsLaunched++;
-            Action<object> onLaunched = l => launched0++;
+            Action<object> onLaunched = l => obsoleteLaunched++;
 #pragma warning disable 618
             AbstractLauncher<RData>.OnLaunched += onLaunched;
             var log = RunUntilGone(launcher);
@@ -87,7 +87,7 @@ namespace BelmeZa.Tests
             Assert.All(created, go => Assert.Same(launcher.transform, go.transform.parent));
             Assert.Equal(new[] { "Cube", "Cube" }, launched.Select(t => ((Object)t).name));
             Assert.Equal(1, targetsLaunched);
-            Assert.Equal(1, launched0);
+            Assert.Equal(1, obsoleteLaunched);
             Assert.Contains("[BelmeZa.AbstractLauncher`1[BelmeZa.RData]] RDataLauncher - instantiating Cube" + Environment.NewLine, log);
             Assert.Contains("RDataLauncher - instantiating Cube Complete!", log);
             Assert.All(rDatas, r => Assert.Null(r.target));
